@@ -609,8 +609,7 @@ namespace LANNOTRA
                         ms = (byte)((value & 0xF000) >> 12);
                         pRotary.Image = imgList.Images[ms];
 
-                        // Unlike the ZT-2005 branch, aa is not cleared first. Bits already set in
-                        // the caller's aa count toward hardwareConfig.
+                        aa = 0;
                         for (i = 0; i < 5; i++)
                             aa = aa | (dipArr[i] << i);
                         if (aa != 0)
