@@ -23,7 +23,7 @@ namespace IOModule
         public CModule module = new CModule();
         public string host;
         public int port;
-        public int timeout = 1000;          //讀取逾時 (ms)
+        public int timeout = 1000;          // read time-out, ms
         private TcpClient client;
         private NetworkStream stream;
 
