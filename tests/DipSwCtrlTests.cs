@@ -38,6 +38,11 @@ namespace LANNOTRA.Tests
             ctrl.UpdateDipSwich(dipArr, ref aa, ref hardwareConfig, ref dataformat, ref typeCode, ref needUpdate);
         }
 
+        private object[] Outputs()
+        {
+            return new object[] { hardwareConfig, dataformat, typeCode, needUpdate };
+        }
+
         // The control adds the rotary picture, the ON label and the title, then an index label, a
         // bar and a slider for each switch.
         private static Control Slider(dipSwCtrl ctrl, int i)
@@ -70,7 +75,7 @@ namespace LANNOTRA.Tests
             typeCode = 99;
             stub.Set("3000 B012");      // switches 1, 4, 12, 13 and 15 on
             Read(ctrl);
-            Assert.Equal(new object[] { true, 2, expectedTypeCode, true }, new object[] { hardwareConfig, dataformat, typeCode, needUpdate });
+            Assert.Equal(new object[] { true, 2, expectedTypeCode, true }, Outputs());
             Assert.Equal(10, Slider(ctrl, 0).Left);     // ON
             Assert.Equal(25, Slider(ctrl, 1).Left);     // OFF
 
@@ -79,11 +84,11 @@ namespace LANNOTRA.Tests
 
             stub.Set("3000 A012");      // the format switch off
             Read(ctrl);
-            Assert.Equal(new object[] { true, 0, expectedTypeCode, true }, new object[] { hardwareConfig, dataformat, typeCode, needUpdate });
+            Assert.Equal(new object[] { true, 0, expectedTypeCode, true }, Outputs());
 
             stub.Stop();
             Read(ctrl);
-            Assert.Equal(new object[] { true, 0, expectedTypeCode, true }, new object[] { hardwareConfig, dataformat, typeCode, needUpdate });
+            Assert.Equal(new object[] { true, 0, expectedTypeCode, true }, Outputs());
         }
 
         [Fact]
