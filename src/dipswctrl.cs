@@ -366,6 +366,9 @@ namespace LANNOTRA
                 gIO.module.ID.IndexOf("iSN") >= 0)
             {
                 ret = Protocol.Protocol.ReadLCDipSW(gIO, ref dbg, ref lo_n, ref hi_n, dipArr);
+                // On a failed read nothing is redrawn and no output changes.
+                if (ret != 0)
+                    return;
                 if (gIO.module.ID == "LC101")
                 {
                     ms = (byte)lo_n;

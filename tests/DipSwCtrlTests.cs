@@ -105,13 +105,18 @@ namespace LANNOTRA.Tests
         }
 
         [Fact]
-        public void LcReadShowsTheHighNibbleAsSwitchOne()
+        public void LcReadShowsTheHighNibbleAsSwitchOneAndKeepsItOnAFailedRead()
         {
             dipSwCtrl ctrl = new dipSwCtrl(Link("LC221"), false, 320, 4, Color.Red);
             stub.Set("0035 0005");
             Read(ctrl);
             Assert.Equal(1, dipArr[3]);
             Assert.True(hardwareConfig);
+            Assert.Equal(new short[] { 1, 1, 0, 1, -1 }, Enumerable.Range(0, 5).Select(i => ctrl.GetDipStatus(i)));
+
+            stub.Stop();                // a failed read leaves everything as it was
+            Read(ctrl);
+            Assert.Equal(1, dipArr[3]);
             Assert.Equal(new short[] { 1, 1, 0, 1, -1 }, Enumerable.Range(0, 5).Select(i => ctrl.GetDipStatus(i)));
         }
 
