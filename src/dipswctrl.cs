@@ -67,7 +67,8 @@ namespace LANNOTRA
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(dipSwCtrl));
             this.lbDipTitle = new Label();
             this.lbON = new Label();
-            this.imgList = new ImageList();
+            this.components = new System.ComponentModel.Container();
+            this.imgList = new ImageList(this.components);
             this.pRotary = new PictureBox();
             this.SuspendLayout();
             // 
