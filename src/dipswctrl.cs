@@ -357,7 +357,7 @@ namespace LANNOTRA
             short value = 0;
             short typeCodeVal = 0;
             int i = 0;
-            byte ms = 0;
+            byte rotaryPos = 0;
             short lo_n = 0;
             short hi_n = 0;
                         
@@ -372,10 +372,10 @@ namespace LANNOTRA
                     return;
                 if (gIO.module.ID == "LC101")
                 {
-                    ms = (byte)lo_n;
+                    rotaryPos = (byte)lo_n;
                     // The whole lo_n is used as the image index. imgList holds 16 images, so lo_n
                     // must be 0..15 here.
-                    pRotary.Image = imgList.Images[ms];
+                    pRotary.Image = imgList.Images[rotaryPos];
                     // The order is mirrored: dipArr[3] drives lbSwitch[0] and dipArr[0] drives
                     // lbSwitch[3].
                     for (i = 3; i >= 0; i--)
@@ -398,8 +398,8 @@ namespace LANNOTRA
                     // dipArr[3]. For example, lo_n=0x35 gives dipArr[3]=1 and rotary image 5.
                     MSD = lo_n & 0xF0;  //MSB bit7~4, LSD bit3~0                    
                     // The low nibble is always 0..15, so it is always a valid image index.
-                    ms = (byte)(lo_n & 0x0F);
-                    pRotary.Image = imgList.Images[ms];
+                    rotaryPos = (byte)(lo_n & 0x0F);
+                    pRotary.Image = imgList.Images[rotaryPos];
                     // dipArr[1] drives the slider at index 2, not index 1, and the two positions
                     // are swapped in the same way.
                     if (dipArr[0] == 1)
@@ -455,8 +455,8 @@ namespace LANNOTRA
                     int MSD;                    
                     // Same nibble split as LC221/LC131, but dipStatus is not updated here.
                     MSD = lo_n & 0xF0;  //MSB bit7~4, LSD bit3~0                    
-                    ms = (byte)(lo_n & 0x0F);
-                    pRotary.Image = imgList.Images[ms];
+                    rotaryPos = (byte)(lo_n & 0x0F);
+                    pRotary.Image = imgList.Images[rotaryPos];
                     if (dipArr[0] == 1)
                         lbSwitch[0].Left = ONPos;
                     else
@@ -489,8 +489,8 @@ namespace LANNOTRA
                 }
                 else if (gIO.module.ID == "LC305" || gIO.module.ID == "LC291" || gIO.module.ID == "iSN101")
                 {
-                    ms = (byte)(lo_n & 0x0F);
-                    pRotary.Image = imgList.Images[ms];
+                    rotaryPos = (byte)(lo_n & 0x0F);
+                    pRotary.Image = imgList.Images[rotaryPos];
                     if (dipArr[0] == 1)
                         lbSwitch[0].Left = ONPos;
                     else
@@ -523,8 +523,8 @@ namespace LANNOTRA
                 else if (gIO.module.ID == "LC104" || gIO.module.ID == "SC4104" || gIO.module.ID == "SC6104")
                 {
                     // No mask is applied, so lo_n must be 0..15 to stay within the 16 images.
-                    ms = (byte)(lo_n);
-                    pRotary.Image = imgList.Images[ms];
+                    rotaryPos = (byte)(lo_n);
+                    pRotary.Image = imgList.Images[rotaryPos];
                     for (i = 0; i < 4; i++)
                     {
                         if (dipArr[i] == 1)
@@ -578,8 +578,8 @@ namespace LANNOTRA
                     {
                         // The rotary position is the top nibble of value. For example, 0x3000
                         // gives image 3.
-                        ms = (byte)((value & 0xF000) >> 12);
-                        pRotary.Image = imgList.Images[ms];
+                        rotaryPos = (byte)((value & 0xF000) >> 12);
+                        pRotary.Image = imgList.Images[rotaryPos];
                         aa = 0;
                         // aa packs dipArr[0..4] as bits 0..4. dipArr[1]=1 and dipArr[3]=1 give
                         // 0b01010=10, so hardwareConfig is true. dipArr[4] is also shown as the
@@ -610,8 +610,8 @@ namespace LANNOTRA
                     }
                     else
                     {
-                        ms = (byte)((value & 0xF000) >> 12);
-                        pRotary.Image = imgList.Images[ms];
+                        rotaryPos = (byte)((value & 0xF000) >> 12);
+                        pRotary.Image = imgList.Images[rotaryPos];
 
                         aa = 0;
                         for (i = 0; i < 5; i++)
